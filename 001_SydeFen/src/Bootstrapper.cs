@@ -1,8 +1,5 @@
 using Autofac;
-using Prism;
 using Prism.Autofac;
-using Prism.Ioc;
-using Prism.Modularity;
 using Services;
 using Services.Infrastructure;
 using Services.Interfaces;

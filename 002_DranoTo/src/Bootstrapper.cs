@@ -1,10 +1,7 @@
 using Autofac;
-using Prism.Logging;
 using Services.Infrastructure;
 using Services.Interfaces;
 using Services.Models;
-using System.Windows;
-using System.Windows.Threading;
 
 namespace DranoTo
 {

@@ -1,0 +1,8 @@
+using Services.Interfaces;
+
+namespace Services
+{
+    public class PopupSourceService : IPopupSourceService
+    {
+    }
+}
