@@ -1,0 +1,49 @@
+using System.IO;
+using System.Linq;
+using Services.Definitions;
+using Services.Models;
+
+namespace Services.Utils
+{
+    /// <summary>
+    /// What the scanners share: the scanned user's home folder and the scan of one folder.
+    /// </summary>
+    public static class GenericFileScanUtils
+    {
+        /// <summary>
+        /// Home folder of the user being scanned; set by the caller before a scan.
+        /// </summary>
+        public static string CURRENT_USER = "";
+
+        /// <summary>
+        /// A folder given with backslashes (as in the data files) under root.
+        /// </summary>
+        public static string CombinePath(string root, string relativeFolder)
+        {
+            return relativeFolder.Split('\\').Where(p => p.Length > 0).Aggregate(root, Path.Combine);
+        }
+
+        /// <summary>
+        /// The files matching pattern in folder (and its subfolders) as one FileFix; null when the
+        /// folder does not exist or nothing matches.
+        /// </summary>
+        public static FileFix ScanFolder(string folder, string pattern, bool includeSubFolders, ErrorTypes errorType, string description)
+        {
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+                return null;
+            var files = new DirectoryInfo(folder).GetFiles(pattern, includeSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            if (files.Length == 0)
+                return null;
+            return new FileFix
+            {
+                ErrorType = errorType,
+                FileName = pattern,
+                FolderName = folder,
+                ErrDescription = description,
+                nFilesNumber = (uint)files.Length,
+                nFileSize = (ulong)files.Sum(f => f.Length),
+                IncludeSubFolders = includeSubFolders
+            };
+        }
+    }
+}
