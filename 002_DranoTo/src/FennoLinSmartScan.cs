@@ -1,5 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
-using Prism.Modularity;
+using CommonServiceLocator;
 using Services;
 using Services.AppScanner;
 using Services.Definitions;
@@ -8,7 +7,6 @@ using Services.Interfaces;
 using Services.Interfaces.AppScanner;
 using Services.Models;
 using Services.Rules;
-using Services.Rules.Actions;
 using Services.Settings;
 using Services.Utils;
 using System;
@@ -278,7 +276,6 @@ namespace DranoTo
             }
             catch (Exception ex)
             {
-
             }
         }
 
