@@ -1,7 +1,11 @@
 using Autofac;
 using Services.AppScanner;
+using Services.AppUpdate;
+using Services.DriveShredder;
 using Services.Interfaces;
 using Services.Interfaces.AppScanner;
+using Services.Interfaces.DriveShredder;
+using Services.Interfaces.HardwareMonitor;
 using Services.Rules;
 
 namespace Services
@@ -16,6 +20,14 @@ namespace Services
             builder.RegisterType<FileScanner>().As<IFileScanner>();
             builder.RegisterType<RulesEngine>().As<IRulesEngine>();
             builder.RegisterType<AppScannerService>().As<IAppScannerService>();
+            builder.RegisterType<DriveShredderService>().As<IDriveShredderService>().SingleInstance();
+            builder.RegisterType<HardwareMonitorService>().As<IHardwareMonitorService>();
+            builder.RegisterType<AppUpdateService>().As<IAppUpdateService>();
+            builder.RegisterType<DatabaseUpdateService>().As<IDatabaseUpdateService>();
+            builder.RegisterType<StatisticsEngine>().As<IStatisticsEngine>();
+            builder.RegisterType<ReminderService>().As<IReminderService>();
+            builder.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
+            builder.RegisterType<AdvancedSystemReportService>().As<IAdvancedSystemReportService>();
         }
     }
 }

@@ -1,0 +1,15 @@
+namespace Services.AppUpdate
+{
+    public enum AppUpdateCheckStatus
+    {
+        NoUpdateAvailable,
+        UpdateAvailable,
+        CheckFailed
+    }
+
+    public enum AppUpdateState
+    {
+        Checking,
+        Checked
+    }
+}
