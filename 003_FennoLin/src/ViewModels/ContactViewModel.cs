@@ -8,7 +8,7 @@ using System.Windows.Input;
 using FennoLin.Interfaces;
 using FennoLin.Interfaces.ViewModels;
 using FennoLin.Utils;
-using ServiceLocator = Microsoft.Practices.ServiceLocation.ServiceLocator;
+using ServiceLocator = CommonServiceLocator.ServiceLocator;
 
 namespace FennoLin.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using FennoLin.ViewModels;
 using System.Windows;
 using FennoLin.Controls;
-using FennoLin.Interfaces.Services;
 using FennoLin.Interfaces.ViewModels;
 
 namespace FennoLin.Views {

@@ -3,10 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Autofac;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using FennoLin.Controls;
-using FennoLin.Interfaces.Logic;
-using FennoLin.Logic.Background;
 using FennoLin.ViewModels;
 using FennoLin.Interfaces.ViewModels;
 

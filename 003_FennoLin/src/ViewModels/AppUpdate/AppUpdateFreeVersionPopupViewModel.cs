@@ -2,8 +2,8 @@ using Prism.Commands;
 using Prism.Mvvm;
 using System;
 using System.Windows.Input;
-using FennoLin.Services;
-using FennoLin.Services.Utils;
+using Services;
+using Services.Utils;
 
 namespace FennoLin.ViewModels.AppUpdate
 {

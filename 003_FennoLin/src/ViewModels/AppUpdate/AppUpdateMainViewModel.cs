@@ -3,11 +3,9 @@
 using Prism.Mvvm;
 using System.Windows.Input;
 using FennoLin.Interfaces;
-using FennoLin.Interfaces.Services;
 using FennoLin.Interfaces.ViewModels;
-using FennoLin.Services;
-using FennoLin.Services.Interfaces;
-using FennoLin.Services.Models.AppUpdate;
+using Services;
+using Services.Interfaces;
 
 #endregion
 

@@ -1,4 +1,4 @@
-using FennoLin.Services.AppUpdate;
+using Services.AppUpdate;
 
 namespace FennoLin.ViewModels.AppUpdate
 {

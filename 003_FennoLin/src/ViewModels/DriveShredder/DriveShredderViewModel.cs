@@ -10,15 +10,13 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using FennoLin.Services;
-using FennoLin.Services.Definitions;
-using FennoLin.Services.DriveShredder;
-using FennoLin.Services.Exceptions;
-using FennoLin.Services.Interfaces;
-using FennoLin.Services.Interfaces.DriveShredder;
-using FennoLin.Services.Interfaces.HardwareMonitor;
-using FennoLin.Services.Models.Antispyware;
-using FennoLin.Services.Utils;
+using Services;
+using Services.Definitions;
+using Services.DriveShredder;
+using Services.Interfaces;
+using Services.Interfaces.DriveShredder;
+using Services.Interfaces.HardwareMonitor;
+using Services.Utils;
 using FennoLin.Views;
 
 #endregion

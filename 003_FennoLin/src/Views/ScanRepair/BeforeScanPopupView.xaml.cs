@@ -1,9 +1,6 @@
 using System.Windows;
 using FennoLin.ViewModels;
-using FennoLin.ViewModels.General;
-using FennoLin.ViewModels.ScanRepair;
 using FennoLin.Utils;
-using FennoLin.Utils.GA;
 
 namespace FennoLin.Views.ScanRepair
 {

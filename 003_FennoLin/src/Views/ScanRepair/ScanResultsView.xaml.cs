@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FennoLin.Controls;
-using Settings = FennoLin.Properties.Settings;
 
 namespace FennoLin.Views.ScanRepair
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Microsoft.Win32;
-using FennoLin.ViewModels.Tuneup;
 
 namespace FennoLin.Views.Tuneup
 {
