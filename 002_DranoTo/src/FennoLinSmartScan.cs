@@ -276,6 +276,7 @@ namespace DranoTo
             }
             catch (Exception ex)
             {
+
             }
         }
 
