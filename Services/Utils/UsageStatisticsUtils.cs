@@ -3,7 +3,7 @@ using Services.Interfaces;
 namespace Services.Utils
 {
     /// <summary>
-    /// Keeps the running totals of files scanned or repaired and logs each step.
+    /// Logs the files that each step of a scan or repair counted.
     /// </summary>
     public class UsageStatisticsUtils
     {
@@ -14,17 +14,8 @@ namespace Services.Utils
             _logger = logger;
         }
 
-        public long Files { get; private set; }
-
-        public ulong Bytes { get; private set; }
-
         public void Record(string what, long files, ulong bytes)
         {
-            lock (this)
-            {
-                Files += files;
-                Bytes += bytes;
-            }
             _logger.Info(string.Format("[STATISTICS] {0}: {1} files, {2} bytes", what, files, bytes));
         }
     }

@@ -71,8 +71,6 @@ namespace Prism.Commands
         private readonly Action<T> _execute;
         private readonly Func<T, bool> _canExecute;
 
-        public DelegateCommand(Action<T> execute) : this(execute, p => true) { }
-
         public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
         {
             _execute = execute;

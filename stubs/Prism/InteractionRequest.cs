@@ -24,25 +24,21 @@ namespace Prism.Interactivity.InteractionRequest
 
     public class InteractionRequestedEventArgs : EventArgs
     {
-        public InteractionRequestedEventArgs(INotification context, Action callback)
+        public InteractionRequestedEventArgs(INotification context)
         {
             Context = context;
-            Callback = callback;
         }
 
         public INotification Context { get; }
-        public Action Callback { get; }
     }
 
     public class InteractionRequest<T> where T : INotification
     {
         public event EventHandler<InteractionRequestedEventArgs> Raised;
 
-        public void Raise(T context) => Raise(context, c => { });
-
-        public void Raise(T context, Action<T> callback)
+        public void Raise(T context)
         {
-            Raised?.Invoke(this, new InteractionRequestedEventArgs(context, () => callback(context)));
+            Raised?.Invoke(this, new InteractionRequestedEventArgs(context));
         }
     }
 }
