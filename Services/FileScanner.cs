@@ -23,8 +23,7 @@ namespace Services
             return Task.Run(() =>
             {
                 string user = GenericFileScanUtils.CURRENT_USER;
-                string systemFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
-                string systemDrive = systemFolder.Length > 0 ? Path.GetPathRoot(systemFolder) : "";
+                string systemDrive = GenericFileScanUtils.SystemDrive;
                 var found = new List<FileFix>();
                 foreach (FileRule rule in rules)
                 {

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Globalization;
 using System.Net;
 using System.Text;
-using Microsoft.Win32;
 using Newtonsoft.Json;
 using Services.Definitions;
 using Services.Models;
@@ -40,7 +39,15 @@ namespace Services
                 return RegistrationResponseTypes.NOT_ACTIVATED;
 
             if (storeExpiration)
-                SetMachineValue("ExpirationDate", details.Expiration_Time.ToString("o", CultureInfo.InvariantCulture));
+            {
+                try
+                {
+                    RegistryUtils.SetRegistryKeyValue("ExpirationDate", details.Expiration_Time.ToString("o", CultureInfo.InvariantCulture), true);
+                }
+                catch (Exception)
+                {
+                }
+            }
             return RegistrationResponseTypes.COMPLETE;
         }
 
@@ -79,19 +86,6 @@ namespace Services
             catch (Exception)
             {
                 return null;
-            }
-        }
-
-        private static void SetMachineValue(string name, string value)
-        {
-            try
-            {
-                using (RegistryKey root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-                using (RegistryKey key = root.CreateSubKey(RegistryUtils.MachineKey))
-                    key.SetValue(name, value);
-            }
-            catch (Exception)
-            {
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Microsoft.Win32;
 using Services.Interfaces;
 using Services.Utils;
 
@@ -45,8 +44,7 @@ namespace Services.AppUpdate
 
         public void Save()
         {
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryUtils.UserKey))
-                key.SetValue("IsAutoUpdateEnabled", IsAutoUpdateEnabled ? "1" : "0");
+            RegistryUtils.SetRegistryKeyValue("IsAutoUpdateEnabled", IsAutoUpdateEnabled ? "1" : "0", false);
         }
     }
 }

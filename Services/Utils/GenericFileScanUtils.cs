@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Services.Definitions;
@@ -14,6 +15,18 @@ namespace Services.Utils
         /// Home folder of the user being scanned; set by the caller before a scan.
         /// </summary>
         public static string CURRENT_USER = "";
+
+        /// <summary>
+        /// Root of the drive Windows is on ("C:\"); empty where there is no system folder (Mono).
+        /// </summary>
+        public static string SystemDrive
+        {
+            get
+            {
+                string systemFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                return systemFolder.Length > 0 ? Path.GetPathRoot(systemFolder) : "";
+            }
+        }
 
         /// <summary>
         /// A folder given with backslashes (as in the data files) under root.

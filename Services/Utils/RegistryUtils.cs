@@ -31,6 +31,16 @@ namespace Services.Utils
         }
 
         /// <summary>
+        /// Sets the named string value in the machine's key (localMachine) or the user's.
+        /// </summary>
+        public static void SetRegistryKeyValue(string name, string value, bool localMachine)
+        {
+            using (RegistryKey root = RegistryKey.OpenBaseKey(localMachine ? RegistryHive.LocalMachine : RegistryHive.CurrentUser, RegistryView.Registry64))
+            using (RegistryKey key = root.CreateSubKey(localMachine ? MachineKey : UserKey))
+                key.SetValue(name, value);
+        }
+
+        /// <summary>
         /// The named value of the machine's key (localMachine) or the user's, converted to T;
         /// default(T) when the key or value is missing or does not convert.
         /// </summary>

@@ -100,9 +100,9 @@ namespace FennoLin.ViewModels
             try
             {
                 GenericFileScanUtils.CURRENT_USER = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-                string systemFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
-                RecycleBinUtils.CURRENT_USER_RECYCLEBIN_PATH = systemFolder.Length == 0 ? ""
-                    : Path.Combine(Path.GetPathRoot(systemFolder), "$Recycle.Bin", WindowsIdentity.GetCurrent().User.Value);
+                string systemDrive = GenericFileScanUtils.SystemDrive;
+                RecycleBinUtils.CURRENT_USER_RECYCLEBIN_PATH = systemDrive.Length == 0 ? ""
+                    : Path.Combine(systemDrive, "$Recycle.Bin", WindowsIdentity.GetCurrent().User.Value);
 
                 await _rulesEngine.Load();
                 var settings = new ScannerSettings(_logger)
