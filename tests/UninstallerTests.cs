@@ -24,7 +24,7 @@ namespace FennoLin.Tests
         {
             public void Start() => OnStart(null);
 
-            public void Stop() => OnStop();
+            public new void Stop() => OnStop();
 
             public T Field<T>(string name) => (T)typeof(SydeFen.FennoLinUninstaller).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
         }
