@@ -58,7 +58,11 @@ namespace FennoLin.Tests
 
         private static string[] SummaryLines(string log)
         {
-            return File.Exists(log) ? File.ReadAllLines(log).Where(l => l.Contains("[SMART SCAN] Results: Junk")).ToArray() : new string[0];
+            if (!File.Exists(log))
+                return new string[0];
+            // The service's logger may be writing the file: share it rather than fail.
+            using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                return reader.ReadToEnd().Split('\r', '\n').Where(l => l.Contains("[SMART SCAN] Results: Junk")).ToArray();
         }
 
         [Fact]
