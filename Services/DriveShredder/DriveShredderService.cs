@@ -38,7 +38,7 @@ namespace Services.DriveShredder
                         if (operation == ShredOperation.ShredFreeSpace)
                             ShredFreeSpace(drives[i], shredType, progress, cancel);
                         else
-                            ShredFiles(FilesOf(drives[i].RootDirectory.FullName).ToList(), "Shredding files", shredType, progress, cancel);
+                            ShredFiles(GenericFileScanUtils.FilesOf(drives[i].RootDirectory.FullName, "*", true).Select(f => f.FullName).ToList(), "Shredding files", shredType, progress, cancel);
                         Report(progress, FinishedStage, 100, progress.DriveName, Stopwatch.StartNew());
                     }
                 }
@@ -118,27 +118,6 @@ namespace Services.DriveShredder
                 }
                 Report(progress, stage, 100.0 * (i + 1) / files.Count, files[i], watch);
             }
-        }
-
-        /// <summary>
-        /// The files under folder, skipping the folders that can't be read.
-        /// </summary>
-        private static IEnumerable<string> FilesOf(string folder)
-        {
-            string[] files, folders;
-            try
-            {
-                files = Directory.GetFiles(folder);
-                folders = Directory.GetDirectories(folder);
-            }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-            {
-                yield break;
-            }
-            foreach (string file in files)
-                yield return file;
-            foreach (string file in folders.SelectMany(FilesOf))
-                yield return file;
         }
 
         private void Report(DriveShredderProgressEventArgs drive, string stage, double percent, string fileNameOrMessage, Stopwatch watch)

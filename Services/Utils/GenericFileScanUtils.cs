@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Services.Definitions;
@@ -44,7 +45,7 @@ namespace Services.Utils
         {
             if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
                 return null;
-            var files = new DirectoryInfo(folder).GetFiles(pattern, includeSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            var files = FilesOf(folder, pattern, includeSubFolders).ToArray();
             if (files.Length == 0)
                 return null;
             return new FileFix
@@ -57,6 +58,29 @@ namespace Services.Utils
                 nFileSize = (ulong)files.Sum(f => f.Length),
                 IncludeSubFolders = includeSubFolders
             };
+        }
+
+        /// <summary>
+        /// The files matching pattern in folder (and its subfolders), skipping the folders that
+        /// can't be read.
+        /// </summary>
+        public static IEnumerable<FileInfo> FilesOf(string folder, string pattern, bool includeSubFolders)
+        {
+            FileInfo[] files;
+            string[] folders;
+            try
+            {
+                files = new DirectoryInfo(folder).GetFiles(pattern);
+                folders = includeSubFolders ? Directory.GetDirectories(folder) : new string[0];
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                yield break;
+            }
+            foreach (FileInfo file in files)
+                yield return file;
+            foreach (FileInfo file in folders.SelectMany(f => FilesOf(f, pattern, true)))
+                yield return file;
         }
     }
 }
