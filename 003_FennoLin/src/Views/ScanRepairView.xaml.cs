@@ -8,8 +8,8 @@ namespace FennoLin.Views {
     /// </summary>
     public partial class ScanRepairView {
         /// <summary>
-        /// Both blocks test the Scan index, so one click may start a scan and also select the error
-        /// tab. The view model is assumed present; a null DataContext throws.
+        /// The Scan step starts a scan and the Detect step selects the error tab. The view model is
+        /// assumed present; a null DataContext throws.
         /// </summary>
         private void StepControl_ItemClick(object sender, int itemIndex) {
             if (itemIndex == (int) RepairStep.Scan) {
@@ -18,7 +18,7 @@ namespace FennoLin.Views {
                     vm.StartScanningCommand.Execute(null);
             }
 
-            if (itemIndex == (int) RepairStep.Scan) {
+            if (itemIndex == (int) RepairStep.Detect) {
                 var vm = this.DataContext as ScanRepairViewModel;
                 if (vm.IsDetectTabEnabled && vm.SelectMainUIErrorTab.CanExecute(null))
                     vm.SelectMainUIErrorTab.Execute(null);

@@ -405,17 +405,19 @@ namespace FennoLin.ViewModels.DriveShredder
 			// An ETA of -1 means none is known, so the last shown value is kept.
 			if (e.EtaMS != -1)
 			{
-				// The mm\:ss format drops hours, so 3,700,000 ms (1 h 1 min 40 s) shows as
-				// "01:40".
-				ETA = TimeSpan.FromMilliseconds(e.EtaMS).ToString(@"mm\:ss");
+				// Whole hours lead, so 3,700,000 ms (1 h 1 min 40 s) shows as "01:01:40".
+				TimeSpan eta = TimeSpan.FromMilliseconds(e.EtaMS);
+				ETA = string.Format("{0:00}:{1:mm\\:ss}", (int)eta.TotalHours, eta);
 			}
 
 			// A drive counts as shredded only when this exact stage text arrives; the list is
-			// updated on the UI thread because the collection is bound.
+			// updated on the UI thread because the collection is bound, with the label of this
+			// report, since a later one may change CurrentDriveLabel before the action runs.
 			if (Stage == "Drive shred finished")
 			{
+				string shreddedDriveLabel = e.DriveName;
 				Application.Current.Dispatcher.BeginInvoke((Action)(() => {
-					ShreddedDrives.Add(CurrentDriveLabel);
+					ShreddedDrives.Add(shreddedDriveLabel);
 					IsNoShredLabelVisible = false;
 				}));
 			}

@@ -24,8 +24,9 @@ namespace FennoLin.Views.AppUpdate
 
 		private void Window_MouseDown(object sender, MouseButtonEventArgs e)
 		{
-			// DragMove throws unless the left button is held down.
-			this.DragMove();
+			// DragMove throws unless the left button is held down, so other buttons are ignored.
+			if (e.ChangedButton == MouseButton.Left)
+				this.DragMove();
 		}
 
 		private void Button_Click(object sender, RoutedEventArgs e)
