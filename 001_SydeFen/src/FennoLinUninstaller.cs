@@ -32,10 +32,10 @@ namespace SydeFen
         System.Threading.Thread worker = null;
         UninstallerService uninstallerService;
         /// <summary>
-        /// Known installed programs; stays null if the first GetInstalledApps call in OnStart
-        /// throws, so every later loop pass fails and is reported.
+        /// Known installed programs; stays empty if the first GetInstalledApps call in OnStart
+        /// throws, and the next successful loop pass merges the programs in.
         /// </summary>
-        List<InstalledAppModel> installedApps = null;
+        List<InstalledAppModel> installedApps = new List<InstalledAppModel>();
 
         public FennoLinUninstaller()
         {
@@ -372,9 +372,9 @@ namespace SydeFen
             string loggedUserName = null;
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
-                ManagementObjectCollection collection = searcher.Get();
-                loggedUserName = (string)collection.Cast<ManagementBaseObject>().First()["UserName"];
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem"))
+                using (ManagementObjectCollection collection = searcher.Get())
+                    loggedUserName = (string)collection.Cast<ManagementBaseObject>().First()["UserName"];
 
             }
             catch (Exception ex)
