@@ -276,7 +276,7 @@ namespace DranoTo
             }
             catch (Exception ex)
             {
-
+                CrashReporter.ReportIgnoreSettings(ex);
             }
         }
 
@@ -370,9 +370,9 @@ namespace DranoTo
         {
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
-                var collection = searcher.Get();
-                return (string)collection.Cast<ManagementBaseObject>().First()["UserName"];
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem"))
+                using (var collection = searcher.Get())
+                    return (string)collection.Cast<ManagementBaseObject>().First()["UserName"];
             }
             catch (Exception e)
             {
@@ -622,9 +622,8 @@ namespace DranoTo
         private string GetProcessOwner(int processId)
         {
             string query = "Select * From Win32_Process Where ProcessID = " + processId;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-            ManagementObjectCollection processList = searcher.Get();
-
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+            using (ManagementObjectCollection processList = searcher.Get())
             foreach (ManagementObject obj in processList)
             {
                 string[] argList = new string[] { string.Empty, string.Empty };
@@ -637,9 +636,8 @@ namespace DranoTo
                 }
             }
 
-            // Not null, so GetCurrentlyLoggedUser returns this string as a user, and no registry
-            // entry will match it.
-            return "NO OWNER";
+            // Null, so GetCurrentlyLoggedUser falls back to WMI and the registry.
+            return null;
         }
     }
 }
