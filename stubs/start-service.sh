@@ -5,7 +5,7 @@
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
 name=$1
-project=$(ls -d "$root"/*_"$name")
+project="$root/$name"
 : "${MONO_REGISTRY_PATH:?set MONO_REGISTRY_PATH to the registry folder}"
 gcc -shared -fPIC -o "$root/stubs/winapi/libwinapi.so" "$root/stubs/winapi/winapi.c"
 dotnet build "$project/$name.csproj" -c Release -o "$root/out/$name" >/dev/null
