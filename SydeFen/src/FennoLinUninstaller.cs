@@ -90,16 +90,16 @@ namespace SydeFen
 
                         // Anything known but absent from the current listing counts as
                         // uninstalled; Contains depends on InstalledAppModel equality.
-                        List<InstalledAppModel> newInstalled = new List<InstalledAppModel>();
+                        List<InstalledAppModel> uninstalledApps = new List<InstalledAppModel>();
                         foreach (InstalledAppModel app in installedApps)
                         {
                             if (!installedAppsList.Contains(app)) {
-                                newInstalled.Add(app);
+                                uninstalledApps.Add(app);
                             }
                         }
                         
 
-                        if (newInstalled.Count > 0)
+                        if (uninstalledApps.Count > 0)
                         {
                             string fennoLinInstallPath = RegistryUtils.GetFennoLinInstallPath();
                             if (!string.IsNullOrEmpty(fennoLinInstallPath))
@@ -109,11 +109,11 @@ namespace SydeFen
                                 // from the list below, so it is never offered again.
                                 if (ShouldShowPopup() && !isProcessActive("FennoLinUpdater") && !isProcessActive("FennoLin") )
                                 {
-                                    InstalledAppModel targetApp = newInstalled.FirstOrDefault();
+                                    InstalledAppModel targetApp = uninstalledApps.FirstOrDefault();
                                     // Only the first removed program is handled per pass; the
                                     // others stay in the known list and are picked up on later
                                     // passes, one per 15 seconds.
-                                    List<FileFix> fileFixItems = uninstallerService.ScanUninstalledApp(newInstalled.FirstOrDefault());
+                                    List<FileFix> fileFixItems = uninstallerService.ScanUninstalledApp(uninstalledApps.FirstOrDefault());
 
                                     bool isSubscribed = subscriptionUtils.getRegistrationStatus() == RegistrationResponseTypes.Activated;
                                     string monitoringAction = GetFennoLinSetting("MonitoringAction");
@@ -171,7 +171,7 @@ namespace SydeFen
                                         // Describes the removed program and its leftovers as JSON,
                                         // passed Base64-encoded so quotes and spaces survive on
                                         // the command line.
-                                        string popupBased64Params = JsonConvert.SerializeObject( new {
+                                        string popupJsonParams = JsonConvert.SerializeObject( new {
                                             name = targetApp.Name,
                                             size = targetApp.Size,
                                             version = targetApp.Version,
@@ -188,7 +188,7 @@ namespace SydeFen
                                             IncludeSubFolders = fileFix.IncludeSubFolders,
                                             ShouldFix = true
                                         }) });
-                                        var param64Bytes = Encoding.UTF8.GetBytes(popupBased64Params);
+                                        var param64Bytes = Encoding.UTF8.GetBytes(popupJsonParams);
 
                                         // Starts the updater in the logged-in user's session,
                                         // because a LocalSystem service cannot show UI to the user
@@ -205,7 +205,7 @@ namespace SydeFen
                                 
                                 // Runs whether or not anything was cleaned or offered, so each
                                 // removal is acted on at most once.
-                                installedApps.Remove(newInstalled.FirstOrDefault());
+                                installedApps.Remove(uninstalledApps.FirstOrDefault());
                                 
                             }
 
@@ -252,8 +252,7 @@ namespace SydeFen
             bool isActive = false;
             try
             {
-                List<Process> activeProcesses = new List<Process>(Process.GetProcesses());
-                foreach (var runningProcess in activeProcesses)
+                foreach (var runningProcess in Process.GetProcesses())
                 {
                     if (runningProcess.ProcessName == processName)
                     {
@@ -275,10 +274,10 @@ namespace SydeFen
         public bool ShouldShowPopup()
         {
             bool shouldShow = true;
-            using (RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
-            foreach (string sid in hklm.GetSubKeyNames())
+            using (RegistryKey usersKey = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
+            foreach (string sid in usersKey.GetSubKeyNames())
             {
-                using (RegistryKey FennoLinKey = hklm.OpenSubKey(sid + @"\Software\FennoLin", false))
+                using (RegistryKey FennoLinKey = usersKey.OpenSubKey(sid + @"\Software\FennoLin", false))
                 {
                     if (FennoLinKey != null)
                     {
@@ -303,10 +302,10 @@ namespace SydeFen
             // get currently logged user
             string user = GetCurrentlyLoggedUser();
             string fallback=null;
-            using (RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
-                foreach (string sid in hklm.GetSubKeyNames())
+            using (RegistryKey usersKey = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
+                foreach (string sid in usersKey.GetSubKeyNames())
                 {
-                    using (RegistryKey envKey = hklm.OpenSubKey(sid + @"\Volatile Environment", false))
+                    using (RegistryKey envKey = usersKey.OpenSubKey(sid + @"\Volatile Environment", false))
                     {
                         if (envKey != null)
                         {
@@ -314,7 +313,7 @@ namespace SydeFen
                             string userName = envKey.GetValue("USERNAME") as string;
                             if (!string.IsNullOrEmpty(userDomain) && !string.IsNullOrEmpty(userName) && userDomain + "\\"+ userName == user)
                             {
-                                using (RegistryKey FennoLinKey = hklm.OpenSubKey(sid + @"\Software\FennoLin", false))
+                                using (RegistryKey FennoLinKey = usersKey.OpenSubKey(sid + @"\Software\FennoLin", false))
                                 {
                                     if (FennoLinKey != null)
                                     {
@@ -327,7 +326,7 @@ namespace SydeFen
                         }
                     }
                     // find fallback
-                    using (RegistryKey FennoLinKey = hklm.OpenSubKey(sid + @"\Software\FennoLin", false))
+                    using (RegistryKey FennoLinKey = usersKey.OpenSubKey(sid + @"\Software\FennoLin", false))
                     {
                         if (FennoLinKey != null)
                         {
@@ -344,12 +343,12 @@ namespace SydeFen
         /* deals with FennoLin settings */
         public string GetFennoLinSetting(string settingName)
         {
-            string sid = GetCurrentLoggedUserFennoLinRegistry();
-            if (sid != null)
+            string fennoLinSubkey = GetCurrentLoggedUserFennoLinRegistry();
+            if (fennoLinSubkey != null)
             {
-                using (RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
+                using (RegistryKey usersKey = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
                 {
-                    using (RegistryKey userKey = hklm.OpenSubKey(sid, false))
+                    using (RegistryKey userKey = usersKey.OpenSubKey(fennoLinSubkey, false))
                     {
                         if (userKey != null)
                         {
