@@ -225,15 +225,15 @@ namespace DranoTo
                 }
                 // Divided by 1024 three times, so the value is in gigabytes: 2,147,483,648 bytes
                 // gives 2.00.
-                double nJunkMB = (double)((double)nJunkSize / 1024 / 1024 / 1024);
-                logger.Info(string.Format("[SMART SCAN] Results: Junk (GBs): {0}, Trackers (count): {1}", nJunkMB.ToString("N2"), nTrackerCount));
+                double nJunkGB = (double)nJunkSize / 1024 / 1024 / 1024;
+                logger.Info(string.Format("[SMART SCAN] Results: Junk (GBs): {0}, Trackers (count): {1}", nJunkGB.ToString("N2"), nTrackerCount));
                 #endregion
 
                 SubscriptionUtils subscriptionUtils = new SubscriptionUtils();
                 // Its return value is not used here.
                 subscriptionUtils.getRegistrationStatus("", false);
                 // Popup limits: at least 1 GB of junk, or more than 100 tracker files.
-                if ((nJunkMB >= 1 || nTrackerCount > 100))
+                if ((nJunkGB >= 1 || nTrackerCount > 100))
                 {
                     string fennolin_folder = RegistryUtils.GetFennoLinInstallPath();
                     // No install folder means there is no updater to start, so the run ends here.
@@ -345,7 +345,7 @@ namespace DranoTo
             try
             {
                 // Substring match, so any process whose name contains "explorer" is also checked.
-                List<Process> processes = new List<Process>(Process.GetProcesses()).Where(p => p.ProcessName.ToLower().Contains("explorer")).ToList();
+                List<Process> processes = Process.GetProcesses().Where(p => p.ProcessName.ToLower().Contains("explorer")).ToList();
                 uint activeSessionId = WTSGetActiveConsoleSessionId();
                 foreach (Process proc in processes)
                 {
@@ -396,7 +396,7 @@ namespace DranoTo
                     var sids = usersKey.GetSubKeyNames();
                     foreach (var sid in sids)
                     {
-                        logger.Info("### user: " + sid.ToString());
+                        logger.Info("### user: " + sid);
                         // Volatile Environment exists only for hives of users with a live logon,
                         // so other SIDs are skipped.
                         using (RegistryKey sessionKey = usersKey.OpenSubKey(sid + "\\Volatile Environment", false))
@@ -512,11 +512,11 @@ namespace DranoTo
 
             using (RegistryKey usersKey = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
             {
-                using (RegistryKey sessionKey = usersKey.OpenSubKey(fennolinSubkey, false))
+                using (RegistryKey fennolinKey = usersKey.OpenSubKey(fennolinSubkey, false))
                 {
-                    if (sessionKey != null)
+                    if (fennolinKey != null)
                     {
-                        string setting = sessionKey.GetValue(settingName) as string;
+                        string setting = fennolinKey.GetValue(settingName) as string;
                         if (setting != null)
                             return setting;
                     }
@@ -536,11 +536,11 @@ namespace DranoTo
 
             using (RegistryKey usersKey = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64))
             {
-                using (RegistryKey sessionKey = usersKey.OpenSubKey(fennolinSubkey, true))
+                using (RegistryKey fennolinKey = usersKey.OpenSubKey(fennolinSubkey, true))
                 {
-                    if (sessionKey != null)
+                    if (fennolinKey != null)
                     {
-                        sessionKey.SetValue(settingName, value);
+                        fennolinKey.SetValue(settingName, value);
                     }
                 }
             }
@@ -604,8 +604,7 @@ namespace DranoTo
             bool isExsit = false;
             try
             {
-                List<Process> processes = new List<Process>(Process.GetProcesses());
-                foreach (Process proc in processes)
+                foreach (Process proc in Process.GetProcesses())
                 {
                     if (proc.ProcessName == processName)
                     {
