@@ -74,11 +74,11 @@ namespace FennoLin.ViewModels
             set { SetProperty(ref _manageSubscriptionsLink, value); }
         }
 
-        private bool _hasExpiredubscription;
+        private bool _hasExpiredSubscription;
         public bool HasExpiredSubscription
         {
-            get { return _hasExpiredubscription; }
-            set { SetProperty(ref _hasExpiredubscription, value); }
+            get { return _hasExpiredSubscription; }
+            set { SetProperty(ref _hasExpiredSubscription, value); }
         }
 
         private bool _showManageSubscriptions;
@@ -153,7 +153,7 @@ namespace FennoLin.ViewModels
             {
                 return _gotoFennoLinSupportButtonClick ?? (_gotoFennoLinSupportButtonClick = new DelegateCommand<string>(
                            ExecuteFennolinSupportButtonClick,
-                           CanExecuteExecuteFennolinSupportButtonClick));
+                           CanExecuteFennolinSupportButtonClick));
             }
         }
         /// <summary>
@@ -215,7 +215,7 @@ namespace FennoLin.ViewModels
 
         }
 
-        bool CanExecuteExecuteFennolinSupportButtonClick(string param)
+        bool CanExecuteFennolinSupportButtonClick(string param)
         {
             return true;
         }

@@ -37,7 +37,7 @@ namespace FennoLin.Views {
             if (!(selectedTabItemContent is UserControl)) return;
 
             if (footerTemplate != null) {
-                var footerView = (FrameworkElement)(Resources[footerTemplateName] as DataTemplate).LoadContent();
+                var footerView = (FrameworkElement)footerTemplate.LoadContent();
 
                 if (selectedTabItemContent == fileShredderView) {
                     // Bound rather than assigned so the footer follows ActiveVM when the shredder
@@ -75,8 +75,7 @@ namespace FennoLin.Views {
         }
         
         private object GetFooterViewDataContext(FrameworkElement selectedTabItemContent) {
-            var ret = selectedTabItemContent.DataContext;
-            return ret;
+            return selectedTabItemContent.DataContext;
         }
 
         public AdvancedToolsView() {

@@ -7,10 +7,10 @@ namespace FennoLin.Views {
         /// Registered as "HeaderVisibility", the CLR wrapper's name, so XAML and bindings use that
         /// name; default is Visible.
         /// </summary>
-        public static readonly DependencyProperty ShowHeaderProperty = DependencyProperty.Register("HeaderVisibility", typeof(Visibility), typeof(RegisterView), new PropertyMetadata(Visibility.Visible));
+        public static readonly DependencyProperty HeaderVisibilityProperty = DependencyProperty.Register("HeaderVisibility", typeof(Visibility), typeof(RegisterView), new PropertyMetadata(Visibility.Visible));
         public Visibility HeaderVisibility {
-            get { return (Visibility)GetValue(ShowHeaderProperty); }
-            set { SetValue(ShowHeaderProperty, value); }
+            get { return (Visibility)GetValue(HeaderVisibilityProperty); }
+            set { SetValue(HeaderVisibilityProperty, value); }
         }
 
         public RegisterView() {

@@ -22,8 +22,8 @@ namespace FennoLin.Views
 		{
 			if (e.Source is TabControl && e.AddedItems.Count == 1 && e.AddedItems[0] is TabItem)
 			{
-				var val = (e.AddedItems[0] as TabItem).Header;
-				var startupAppViewModel = (DataContext as StartupOptimizerViewModel).SetCurrentAppStartupOptimizerViewModel(val);
+				var header = (e.AddedItems[0] as TabItem).Header;
+				var startupAppViewModel = (DataContext as StartupOptimizerViewModel).SetCurrentAppStartupOptimizerViewModel(header);
 				if (startupAppViewModel == null)
 				{
 					// No matching app view model, so the footer gets no padding.

@@ -37,14 +37,14 @@ namespace FennoLin.ViewModels.AppUpdate
 			IDatabaseUpdateService databaseUpdateService,
 			IScanRepairViewModel scanRepairViewModel,
 			IFileShredderViewModel fileShredderViewModel,
-			IUninstallViewModel uninstallViewMode,
+			IUninstallViewModel uninstallViewModel,
 			ITuneupGroupViewModel tuneupGroupViewModel,
 			IStartupOptimizerViewModel startupOptimizerViewModel)
 		{
 			// The other feature view models are passed on to the update checker, which receives
 			// them from this constructor.
 			CheckForUpdatesViewModel = new CheckForUpdatesViewModel(appUpdateService, databaseUpdateService, 
-				scanRepairViewModel, fileShredderViewModel, uninstallViewMode, tuneupGroupViewModel, startupOptimizerViewModel);
+				scanRepairViewModel, fileShredderViewModel, uninstallViewModel, tuneupGroupViewModel, startupOptimizerViewModel);
 
 			UpdateSettingsViewModel = new AppUpdateSettingsViewModel(applicationSettings, statisticsEngine, logger, userInteractionService, reminderService);
 			// Saving from this screen uses the settings view model's own command, so both buttons

@@ -37,7 +37,7 @@ namespace FennoLin.ViewModels.DriveShredder
 
 		private bool _isProgressSelected;
 
-		private bool _isOptionsSeleccted;
+		private bool _isOptionsSelected;
 
 		private ShredOperation _shredOperationType;
 
@@ -176,8 +176,8 @@ namespace FennoLin.ViewModels.DriveShredder
 
 		public bool IsOptionsSelected
 		{
-			get => _isOptionsSeleccted;
-			set => SetProperty(ref _isOptionsSeleccted, value);
+			get => _isOptionsSelected;
+			set => SetProperty(ref _isOptionsSelected, value);
 		}
 
 		public bool IsProgressSelected
@@ -275,7 +275,7 @@ namespace FennoLin.ViewModels.DriveShredder
 					"", null, 600, 265, TextAlignment.Center, "Cancel", null);
 				// Any result other than zero aborts before any state changes, so the options page
 				// stays shown.
-				if ((int)result != 0) { return; }
+				if (result != 0) { return; }
 			}
 
 			Constants.APP_IDLE = false;
@@ -436,7 +436,7 @@ namespace FennoLin.ViewModels.DriveShredder
 			// Saved integers are cast straight to the enums and are not checked against the
 			// defined values.
 			ShredType shredOption = (ShredType)RegistryUtils.GetRegistryKeyValue<int>("DriveShredOption", false);
-			ShredOperation driveShredOption = (ShredOperation)RegistryUtils.GetRegistryKeyValue<int>("ShredOperationType", false);
+			ShredOperation shredOperation = (ShredOperation)RegistryUtils.GetRegistryKeyValue<int>("ShredOperationType", false);
 
 			DriveForShredViewModel selectedDrive = Drives.FirstOrDefault(d => d.DisplayName == driveName);
 
@@ -444,7 +444,7 @@ namespace FennoLin.ViewModels.DriveShredder
 			{
 				selectedDrive.IsSelected = true;
 				FileDeleteOption = shredOption;
-				ShredOperationType = driveShredOption;
+				ShredOperationType = shredOperation;
 				return true;
 			}
 
