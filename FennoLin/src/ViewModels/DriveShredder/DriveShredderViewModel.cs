@@ -413,7 +413,7 @@ namespace FennoLin.ViewModels.DriveShredder
 			// A drive counts as shredded only when this exact stage text arrives; the list is
 			// updated on the UI thread because the collection is bound, with the label of this
 			// report, since a later one may change CurrentDriveLabel before the action runs.
-			if (Stage == "Drive shred finished")
+			if (Stage == DriveShredderService.FinishedStage)
 			{
 				string shreddedDriveLabel = e.DriveName;
 				Application.Current.Dispatcher.BeginInvoke((Action)(() => {
